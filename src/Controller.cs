@@ -147,9 +147,10 @@ public class Controller : MonoBehaviour {
 		// up over later ticks.
 		if(SqrDistance(AI_index)>SqrDistance(CircleIndex(AI_index+1,AI_count))){
 			AI_index=CircleIndex(AI_index+1,AI_count);
-			// Wrapping forward onto vertex 0 counts as crossing the lap line; this starts a new
-			// lap clock and marks the lap as valid.
+			// Wrapping forward onto vertex 0 counts as crossing the lap line; this adds a lap,
+			// starts a new lap clock and marks the lap as valid.
 			if(AI_index==0){
+				laps=laps+1;
 				// Backs out the time since the car passed the midpoint between the last vertex and
 				// vertex 0, clamped to 0 to 0.033. For example, 0.5 m past that point at 30 m/s
 				// gives 0.0167 s.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Empty component with no fields or callbacks, so attaching it to an object changes nothing.
+/// Second part of the menu component; its fields and callbacks are in menus.cs.
 /// </summary>
-public class menus : MonoBehaviour {
+public partial class menus : MonoBehaviour {
 }

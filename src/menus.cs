@@ -259,4 +259,84 @@ public void Start()
 	
 }
 
+
+// Reads each option that is stored; the rest keep their defaults.
+public void LoadOptions()
+{
+	if (PlayerPrefs.HasKey ("Control Mode")) ControlMode = PlayerPrefs.GetInt ("Control Mode");
+	if (PlayerPrefs.HasKey ("ControlAuto")) ControlAuto = PlayerPrefs.GetInt ("ControlAuto");
+	if (PlayerPrefs.HasKey ("ControlHide")) ControlHide = PlayerPrefs.GetInt ("ControlHide");
+	if (PlayerPrefs.HasKey ("Camera Mode")) CameraMode = PlayerPrefs.GetInt ("Camera Mode");
+	if (PlayerPrefs.HasKey ("volume_sfx")) volume_sfx = PlayerPrefs.GetFloat ("volume_sfx");
+	if (PlayerPrefs.HasKey ("volume_music")) volume_music = PlayerPrefs.GetFloat ("volume_music");
+	if (PlayerPrefs.HasKey ("IGM")) IGM = PlayerPrefs.GetInt ("IGM");
+	if (PlayerPrefs.HasKey ("RPM")) RPM = PlayerPrefs.GetInt ("RPM");
+	if (PlayerPrefs.HasKey ("Control_steerL")) Control_steerL = PlayerPrefs.GetInt ("Control_steerL");
+	if (PlayerPrefs.HasKey ("Control_steerR")) Control_steerR = PlayerPrefs.GetInt ("Control_steerR");
+	if (PlayerPrefs.HasKey ("Control_acc")) Control_acc = PlayerPrefs.GetInt ("Control_acc");
+	if (PlayerPrefs.HasKey ("Control_brake")) Control_brake = PlayerPrefs.GetInt ("Control_brake");
+	if (PlayerPrefs.HasKey ("Control_camera")) Control_camera = PlayerPrefs.GetInt ("Control_camera");
+	if (PlayerPrefs.HasKey ("Control_reset")) Control_reset = PlayerPrefs.GetInt ("Control_reset");
+	if (PlayerPrefs.HasKey ("Control_pause")) Control_pause = PlayerPrefs.GetInt ("Control_pause");
+	if (PlayerPrefs.HasKey ("Control_tiltSen")) Control_tiltSen = PlayerPrefs.GetFloat ("Control_tiltSen");
+}
+
+// Writes every option back; a race's Controller reads the bindings from here.
+public void SaveOptions()
+{
+	PlayerPrefs.SetInt ("Control Mode", ControlMode);
+	PlayerPrefs.SetInt ("ControlAuto", ControlAuto);
+	PlayerPrefs.SetInt ("ControlHide", ControlHide);
+	PlayerPrefs.SetInt ("Camera Mode", CameraMode);
+	PlayerPrefs.SetFloat ("volume_sfx", volume_sfx);
+	PlayerPrefs.SetFloat ("volume_music", volume_music);
+	PlayerPrefs.SetInt ("IGM", IGM);
+	PlayerPrefs.SetInt ("RPM", RPM);
+	PlayerPrefs.SetInt ("Control_steerL", Control_steerL);
+	PlayerPrefs.SetInt ("Control_steerR", Control_steerR);
+	PlayerPrefs.SetInt ("Control_acc", Control_acc);
+	PlayerPrefs.SetInt ("Control_brake", Control_brake);
+	PlayerPrefs.SetInt ("Control_camera", Control_camera);
+	PlayerPrefs.SetInt ("Control_reset", Control_reset);
+	PlayerPrefs.SetInt ("Control_pause", Control_pause);
+	PlayerPrefs.SetFloat ("Control_tiltSen", Control_tiltSen);
+}
+
+// Shows car id on car_drag in place of the car shown before; no race drives it here.
+public void InstanCar(int id)
+{
+	if (mycar != null)
+		Destroy (mycar.gameObject);
+	mycar = Instantiate (Cars[id], car_drag.position, car_drag.rotation) as Car;
+	(mycar.GetComponent(typeof(Controller)) as Controller).enabled = false;
+}
+
+// Opens the challenge screen, menu 3.
+public void GoChallenge()
+{
+	ShowButts(main_butt, false);
+	ShowButts(challengeRoot_butt, true);
+	menu_id = 3;
+}
+
+// The challenge screen after a passed challenge, stamped.
+public void GoChallengePassed()
+{
+	GoChallenge();
+	stamp_sound.Play();
+}
+
+public void ShowButts(Transform[] butt_arr, bool show)
+{
+	foreach (Transform butt in butt_arr)
+	{
+		GUITexture guitex = butt.GetComponent(typeof(GUITexture)) as GUITexture;
+		if (guitex != null)
+			guitex.enabled = show;
+		GUIText guitext = butt.GetComponent(typeof(GUIText)) as GUIText;
+		if (guitext != null)
+			guitext.enabled = show;
+	}
+}
+
 }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The menu's list of challenge levels.
+/// </summary>
+public class ChallengeList : MonoBehaviour {
+}
