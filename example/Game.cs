@@ -148,7 +148,7 @@ public static class Game {
 	}
 
 	// What the screen shows: visible GUI texts and textures (at their centre, in pixels from the
-	// bottom left), this frame's GUI draws, and where the camera is.
+	// bottom left), the cars, the sounds playing, this frame's GUI draws, and where the camera is.
 	public static string Show () {
 		var s = new StringBuilder();
 		s.AppendFormat(CultureInfo.InvariantCulture, "-- level {0}, time {1:F2} s\n", Application.loadedLevel, Time.time);
@@ -160,6 +160,10 @@ public static class Game {
 					s.AppendFormat("text    {0}: \"{1}\" {2}\n", go.name, ((GUIText)c).text, at);
 				else if (c is GUITexture && ((GUITexture)c).enabled && ((GUITexture)c).texture != null)
 					s.AppendFormat("texture {0}: {1} {2}\n", go.name, ((GUITexture)c).texture.name, at);
+				else if (c is Car)
+					s.AppendFormat("car     {0} at {1}\n", go.name, p);
+				else if (c is AudioSource && ((AudioSource)c).isPlaying)
+					s.AppendFormat("sound   {0}\n", go.name);
 			}
 		}
 		foreach (GUIDraw d in GUI.draws)

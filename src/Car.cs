@@ -35,14 +35,14 @@ public class Car : MonoBehaviour {
 		if (stop) {
 			speed = 0;
 		} else {
-			if (speed < TopSpeed)
-				speed = Mathf.Min(speed + throttle * Acceleration * Time.fixedDeltaTime, TopSpeed);
+			speed = Mathf.Min(speed + throttle * Acceleration * Time.fixedDeltaTime, TopSpeed);
 			if (handbrake)
 				speed = Mathf.Max(speed - HandbrakeDecel * Time.fixedDeltaTime, 0);
 		}
 		transform.Rotate(0, Mathf.Rad2Deg * speed * Mathf.Tan(Mathf.Deg2Rad * steer) / Wheelbase * Time.fixedDeltaTime, 0);
 		rigidbody.velocity = transform.forward * speed;
-		relativeVelocity = transform.InverseTransformDirection(rigidbody.velocity);
+		// No side-slip in this model: the car moves straight along its heading.
+		relativeVelocity = new Vector3(0, 0, speed);
 		kmh = Mathf.RoundToInt(rigidbody.velocity.magnitude * 3.6f);
 	}
 

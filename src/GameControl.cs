@@ -1229,10 +1229,13 @@ public class GameControl : MonoBehaviour
 			CarCtrl[i].AI_mesh = mytrack.AI_mesh;
 			CarCtrl[i].ControlType = 1;
 			CarCtrl[i].GUI_steering = GUI_steering;
+			CarCtrl[i].GCtrl = transform.GetComponent(typeof(GameControl)) as GameControl;
+			mycar[i].GCtrl = CarCtrl[i].GCtrl;
 		}
 
-		
+		mycar[0].PlayerCar = true;
 		GameCamera.target = mycar[0].transform;
+		GameCamera.mycar = mycar[0];
 		
 		isReplay = PlayerPrefs.GetInt("Replay");
 

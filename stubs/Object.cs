@@ -171,25 +171,22 @@ namespace UnityEngine {
 		public Vector3 localScale = Vector3.one;
 
 		public Vector3 localPosition { get { return position; } set { position = value; } }
-		public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
 		public Vector3 localEulerAngles {
 			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler(value); }
 		}
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
+		// Kept of unit length, so that turning many times does not scale the axes.
 		public void Rotate (Vector3 eulers) {
-			rotation = rotation * Quaternion.Euler(eulers);
+			Quaternion q = rotation * Quaternion.Euler(eulers);
+			float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			rotation = new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
 		public void Rotate (float x, float y, float z) {
 			Rotate(new Vector3(x, y, z));
-		}
-
-		public Vector3 InverseTransformDirection (Vector3 direction) {
-			return Quaternion.Inverse(rotation) * direction;
 		}
 
 		public void LookAt (Transform target) {
