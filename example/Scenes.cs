@@ -164,7 +164,6 @@ public static class Scenes {
 		track.Pos2UV = new Vector4(1 / 400f, 1 / 400f, 0.5f, 0.5f);
 		track.BGM = new AudioClip { name = "race music" };
 		track.Env_sounds = new[] { Sound("waves") };
-		track.DustTex = Tex("dust");
 		track.Surf = new[] { "asphalt", "sand", "grass" }.Select(n => new SurfaceType { material = new PhysicMaterial { name = n } }).ToArray();
 		return track;
 	}

@@ -180,9 +180,7 @@ namespace UnityEngine {
 
 		// Kept of unit length, so that turning many times does not scale the axes.
 		public void Rotate (Vector3 eulers) {
-			Quaternion q = rotation * Quaternion.Euler(eulers);
-			float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			rotation = new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+			rotation = Quaternion.Normalized(rotation * Quaternion.Euler(eulers));
 		}
 
 		public void Rotate (float x, float y, float z) {
