@@ -21,10 +21,6 @@ public class ControlTests {
 		return gc;
 	}
 
-	static void Near (Vector3 expected, Vector3 actual) {
-		Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
-	}
-
 	static Vector2 At (Transform butt, float dx = 0) {
 		return new Vector2((butt.position.x + dx) * Screen.width, butt.position.y * Screen.height);
 	}
@@ -143,9 +139,9 @@ public class ControlTests {
 			Assert.Equal((mode, replay), (cam.CameraMode, cam.IsReplay));
 			if (replay) {
 				Assert.Same(gc.mytrack.TrackCams[gc.trackcam_i], cam.TrackCam);
-				Near(cam.TrackCam.trans.position + cam.TrackCam.crane, cam.transform.position);
+				World.Near(cam.TrackCam.trans.position + cam.TrackCam.crane, cam.transform.position);
 			} else
-				Near(car.position + car.rotation * offsets[mode], cam.transform.position);
+				World.Near(car.position + car.rotation * offsets[mode], cam.transform.position);
 		}
 	}
 
@@ -176,11 +172,11 @@ public class ControlTests {
 		cam.CameraMode = 1;
 		cam.ThirdSet = false;
 		Game.Frame();
-		Near(car.position + car.rotation * cam.ThirdOffset, cam.transform.position);
+		World.Near(car.position + car.rotation * cam.ThirdOffset, cam.transform.position);
 		Vector3 before = cam.transform.position;
 		ctrl.ResetCar(20);
 		Game.Frame();
-		Near(Vector3.Lerp(before, car.position + car.rotation * cam.ThirdOffset, cam.follow), cam.transform.position);
+		World.Near(Vector3.Lerp(before, car.position + car.rotation * cam.ThirdOffset, cam.follow), cam.transform.position);
 	}
 
 	[Fact]

@@ -3,10 +3,6 @@ using UnityEngine;
 using Xunit;
 
 public class MenuTests {
-	static GUITexture Tex (Transform t) {
-		return (GUITexture)t.GetComponent(typeof(GUITexture));
-	}
-
 	// Scene 1 of a build for store `store`, with its first frame run (Start).
 	static config Menu (int store) {
 		Game.Reset();
@@ -38,26 +34,26 @@ public class MenuTests {
 	public void StoreSetup () {
 		var c = Menu(7);
 		Assert.Same(c.store_menu[7], c.rate_texture);
-		Assert.Same(c.store_menu[7], Tex(c.rate_butt).texture);
+		Assert.Same(c.store_menu[7], World.Tex(c.rate_butt).texture);
 		Assert.Equal("store link 7", c.rate_link);
 		Assert.True(c.isTrial);
 		Assert.False(c.isLite);
-		Assert.Same(c.buy_texture[1], Tex(c.buy_frame).texture);
-		Assert.Same(c.quit_texture[1], Tex(c.quit_butt).texture);
-		Assert.True(Tex(c.trial_butt).enabled);
+		Assert.Same(c.buy_texture[1], World.Tex(c.buy_frame).texture);
+		Assert.Same(c.quit_texture[1], World.Tex(c.quit_butt).texture);
+		Assert.True(World.Tex(c.trial_butt).enabled);
 		c.Buy_WP8();
 		c.UpdateTrial();
-		Assert.True(Tex(c.trial_butt).enabled);
-		Assert.Same(c.quit_texture[1], Tex(c.quit_butt).texture);
+		Assert.True(World.Tex(c.trial_butt).enabled);
+		Assert.Same(c.quit_texture[1], World.Tex(c.quit_butt).texture);
 		c.isTrial = false;
 		c.Buy_WP8();
-		Assert.False(Tex(c.trial_butt).enabled);
-		Assert.Same(c.quit_texture[0], Tex(c.quit_butt).texture);
-		Tex(c.trial_butt).enabled = true;
-		Tex(c.quit_butt).texture = c.quit_texture[1];
+		Assert.False(World.Tex(c.trial_butt).enabled);
+		Assert.Same(c.quit_texture[0], World.Tex(c.quit_butt).texture);
+		World.Tex(c.trial_butt).enabled = true;
+		World.Tex(c.quit_butt).texture = c.quit_texture[1];
 		c.UpdateTrial();
-		Assert.False(Tex(c.trial_butt).enabled);
-		Assert.Same(c.quit_texture[0], Tex(c.quit_butt).texture);
+		Assert.False(World.Tex(c.trial_butt).enabled);
+		Assert.Same(c.quit_texture[0], World.Tex(c.quit_butt).texture);
 	}
 
 	// Lite flag, buy link and quit art of the other stores; none is a trial.
@@ -67,9 +63,9 @@ public class MenuTests {
 			var c = Menu(store);
 			Assert.Equal((lite, buy, false), (c.isLite, c.buy_link, c.isTrial));
 			Assert.Equal("store link " + store, c.rate_link);
-			Assert.Same(c.quit_texture[quit], Tex(c.quit_butt).texture);
-			Assert.Equal("buy_frame0", Tex(c.buy_frame).texture.name);
-			Assert.False(Tex(c.trial_butt).enabled);
+			Assert.Same(c.quit_texture[quit], World.Tex(c.quit_butt).texture);
+			Assert.Equal("buy_frame0", World.Tex(c.buy_frame).texture.name);
+			Assert.False(World.Tex(c.trial_butt).enabled);
 		}
 	}
 
@@ -106,13 +102,13 @@ public class MenuTests {
 		Assert.Equal("car0(Clone)", m.mycar.gameObject.name);
 		Assert.Equal("1", ((GUIText)m.setup_butt[3].GetComponent(typeof(GUIText))).text);
 		Assert.Equal("1", ((GUIText)m.setup_butt[4].GetComponent(typeof(GUIText))).text);
-		Assert.Same(m.setup_speed[2], Tex(m.setup_butt[5]).texture);
-		Assert.Same(m.setup_speed[1], Tex(m.setup_butt[6]).texture);
+		Assert.Same(m.setup_speed[2], World.Tex(m.setup_butt[5]).texture);
+		Assert.Same(m.setup_speed[1], World.Tex(m.setup_butt[6]).texture);
 		Assert.All(new[] { m.menu_sound, m.pos_sound, m.neg_sound, m.stamp_sound }, a => Assert.Equal(0.3f, a.volume));
 		Assert.Equal(0.9f, m.menu_music.volume);
 		Assert.True(m.menu_music.isPlaying);
 		Assert.False(m.stamp_sound.isPlaying);
-		Assert.True(m.main_butt.All(b => Tex(b).enabled));
+		Assert.True(m.main_butt.All(b => World.Tex(b).enabled));
 	}
 
 	// After a challenge race: the challenge screen, stamped when passed; no trial buttons then.
@@ -126,11 +122,11 @@ public class MenuTests {
 			Game.Load(1);
 			Game.Frame();
 			var m = World.Find<menus>();
-			Assert.True(m.main_butt.All(b => !Tex(b).enabled));
-			Assert.True(m.challengeRoot_butt.All(b => Tex(b).enabled));
+			Assert.True(m.main_butt.All(b => !World.Tex(b).enabled));
+			Assert.True(m.challengeRoot_butt.All(b => World.Tex(b).enabled));
 			Assert.Equal(3, typeof(menus).GetField("menu_id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m));
 			Assert.Equal(passed == 1, m.stamp_sound.isPlaying);
-			Assert.False(Tex(m.trial_butt[0]).enabled);
+			Assert.False(World.Tex(m.trial_butt[0]).enabled);
 		}
 	}
 }

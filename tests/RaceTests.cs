@@ -28,14 +28,6 @@ public class RaceTests {
 		return new Vector3(Mathf.Sin(a), 0, Mathf.Cos(a)) * Scenes.TrackRadius;
 	}
 
-	static void Near (Vector3 expected, Vector3 actual, float within = 0.01f) {
-		Assert.True(Vector3.Distance(expected, actual) < within, expected + " vs " + actual);
-	}
-
-	static GUITexture Tex (Transform t) {
-		return (GUITexture)t.GetComponent(typeof(GUITexture));
-	}
-
 	static string Text (Transform t) {
 		return ((GUIText)t.GetComponent(typeof(GUIText))).text;
 	}
@@ -82,8 +74,8 @@ public class RaceTests {
 		// Grid slot -6: 6 points before the line, facing along it, on lap -1.
 		int slot = Scenes.TrackPoints - 6;
 		Assert.True(Scene.Contains(gc.mytrack.gameObject));
-		Near(Point(slot) + Vector3.up * 0.75f, c.transform.position);
-		Near((Point(slot + 1) - Point(slot)).normalized, c.transform.forward);
+		World.Near(Point(slot) + Vector3.up * 0.75f, c.transform.position);
+		World.Near((Point(slot + 1) - Point(slot)).normalized, c.transform.forward);
 		Assert.Equal((slot, -1), (c.AI_index, c.laps));
 		Material m = c.Car.carbody.renderer.material;
 		Assert.Same(gc.mytrack.Lightmap, m.textures["_lightmap"]);
@@ -96,7 +88,7 @@ public class RaceTests {
 		Game.Run(4.1f);
 		Transform car = c.transform;
 		Assert.Same(gc.mytrack.StartCams[1], cam.TrackCam);
-		Near(car.position + 5 * car.forward - 3 * car.right + 2 * Vector3.up, cam.transform.position);
+		World.Near(car.position + 5 * car.forward - 3 * car.right + 2 * Vector3.up, cam.transform.position);
 		Assert.True(gc.GUI_type.enabled);
 		Assert.Equal(0, gc.GameState);
 		Assert.False(gc.ReadyGo.isPlaying);
@@ -147,9 +139,9 @@ public class RaceTests {
 		c.transform.position += 20 * c.transform.right;
 		Vector3 stuck = c.transform.position;
 		Game.Run(4.8f);
-		Near(stuck, c.transform.position);
+		World.Near(stuck, c.transform.position);
 		Game.Run(0.4f);
-		Near(Point(c.AI_index) + Vector3.up * 0.75f, c.transform.position);
+		World.Near(Point(c.AI_index) + Vector3.up * 0.75f, c.transform.position);
 		Assert.Equal(Vector3.zero, c.rigidbody.velocity);
 	}
 
@@ -283,7 +275,7 @@ public class RaceTests {
 		Controller now = gc.CarCtrl[1];
 		Assert.Equal("car1(Clone)", now.gameObject.name);
 		Assert.Equal((at, 2), (now.AI_index, now.GameState));
-		Near(Point(at) + Vector3.up * 0.75f, now.transform.position);
+		World.Near(Point(at) + Vector3.up * 0.75f, now.transform.position);
 	}
 
 	[Fact]
@@ -292,10 +284,10 @@ public class RaceTests {
 		var gc = Finish(g => g.ChallengeLevel = 0);
 		var c = gc.CarCtrl[0];
 		Transform[] r = gc.result_butt;
-		Assert.True(Tex(r[0]).enabled && Tex(r[2]).enabled && !gc.GUI_laps.enabled);
-		Assert.Same(gc.result_text[5], Tex(r[5]).texture);
-		Assert.Same(gc.name_tex[0], Tex(gc.result_name[0]).texture);
-		Assert.Same(gc.name_tex[4], Tex(gc.result_name[1]).texture);
+		Assert.True(World.Tex(r[0]).enabled && World.Tex(r[2]).enabled && !gc.GUI_laps.enabled);
+		Assert.Same(gc.result_text[5], World.Tex(r[5]).texture);
+		Assert.Same(gc.name_tex[0], World.Tex(gc.result_name[0]).texture);
+		Assert.Same(gc.name_tex[4], World.Tex(gc.result_name[1]).texture);
 		Assert.Equal(gc.DisplayTime(c.BestTime) + "  " + gc.DisplayTime(c.TotalTime), Text(gc.result_time[0]));
 		Assert.Equal("$$:$$.$$  01:40.00", Text(gc.result_time[1]));
 		Assert.True(gc.IsPassed);
@@ -307,8 +299,8 @@ public class RaceTests {
 		gc = Finish(g => (g.attack_time, g.ChallengeLevel) = (1, 0));
 		PlayerPrefs.SetInt("Replay", 1);
 		r = gc.result_butt;
-		Assert.Same(gc.result_text[0], Tex(r[5]).texture);
-		Assert.Same(gc.name_tex[4], Tex(gc.result_name[0]).texture);
+		Assert.Same(gc.result_text[0], World.Tex(r[5]).texture);
+		Assert.Same(gc.name_tex[4], World.Tex(gc.result_name[0]).texture);
 		Assert.Equal("$$:$$.$$  00:01.00", Text(gc.result_time[0]));
 		Assert.Equal(0.536f, r[4].position.y);
 		Assert.False(gc.IsPassed);
@@ -318,11 +310,11 @@ public class RaceTests {
 		// A circuit race won, on a level other than the next: first place, no progress; then the replay, saved.
 		gc = Finish(g => (g.game_type, g.ChallengeLevel) = (1, 3));
 		c = gc.CarCtrl[0];
-		Assert.Same(gc.result_text[5], Tex(gc.result_butt[5]).texture);
+		Assert.Same(gc.result_text[5], World.Tex(gc.result_butt[5]).texture);
 		Assert.False(gc.IsPassed);
 		Assert.Equal(0, gc.ChallengePassed[0]);
-		Assert.Same(gc.pos_tex[1], Tex(gc.result_pos[0]).texture);
-		Assert.Same(gc.name_tex[0], Tex(gc.result_name[0]).texture);
+		Assert.Same(gc.pos_tex[1], World.Tex(gc.result_pos[0]).texture);
+		Assert.Same(gc.name_tex[0], World.Tex(gc.result_name[0]).texture);
 		Assert.Equal(gc.DisplayTime(c.BestTime) + "  " + gc.DisplayTime(c.TotalTime), Text(gc.result_time[0]));
 		string file = Application.persistentDataPath + "/Replay.dat";
 		File.Delete(file);

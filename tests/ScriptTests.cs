@@ -4,10 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class ScriptTests {
-	static void Near (Vector3 expected, Vector3 actual) {
-		Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
-	}
-
 	[Fact]
 	public void GetLevelAndLoadOptions () {
 		World.Start(2);
@@ -42,10 +38,10 @@ public class ScriptTests {
 		Game.Frame();
 		GUIDraw d = GUI.draws.Single(x => x.texture == r.texture);
 		Vector3 c = new Vector3(192, 216, 0);
-		Near(c, d.rect.center);
-		Near(new Vector2(320, 320), new Vector2(d.rect.width, d.rect.height));
-		Near(c, d.matrix.MultiplyPoint(c));
-		Near(c + new Vector3(86.6f, 50, 0), d.matrix.MultiplyPoint(c + new Vector3(100, 0, 0)));
+		World.Near(c, d.rect.center);
+		World.Near(new Vector2(320, 320), new Vector2(d.rect.width, d.rect.height));
+		World.Near(c, d.matrix.MultiplyPoint(c));
+		World.Near(c + new Vector3(86.6f, 50, 0), d.matrix.MultiplyPoint(c + new Vector3(100, 0, 0)));
 		r.Show = false;
 		Game.Frame();
 		Assert.DoesNotContain(GUI.draws, x => x.texture == r.texture);
@@ -60,9 +56,9 @@ public class ScriptTests {
 		Game.Run(1.5f);
 		float y = Mathf.RoundToInt(Time.fixedTime * 30) * 0.033f;
 		Assert.True(y > 1.4f);
-		Near(new Vector2(0, y % 1), sea.mainTextureOffset);
-		Near(new Vector2(0, 2 * y % 1), sea.offsets["_Detail"]);
-		Near(new Vector2(0, y % 1), fall.mainTextureOffset);
+		World.Near(new Vector2(0, y % 1), sea.mainTextureOffset);
+		World.Near(new Vector2(0, 2 * y % 1), sea.offsets["_Detail"]);
+		World.Near(new Vector2(0, y % 1), fall.mainTextureOffset);
 	}
 
 	[Fact]

@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Finds things in the example's running scene.
+/// Finds things in the example's running scene, and the checks the tests share.
 /// </summary>
 static class World {
 	// A fresh run of the example at scene `level`.
@@ -21,5 +21,13 @@ static class World {
 
 	public static GameObject Named (string name) {
 		return Scene.objects.First(go => go.name == name);
+	}
+
+	public static GUITexture Tex (Transform t) {
+		return (GUITexture)t.GetComponent(typeof(GUITexture));
+	}
+
+	public static void Near (Vector3 expected, Vector3 actual, float within = 0.01f) {
+		Assert.True(Vector3.Distance(expected, actual) < within, expected + " vs " + actual);
 	}
 }
