@@ -217,6 +217,9 @@ public class ControlTests {
 			Tick();
 			Assert.Equal((on, on), (ctrl.HUDenabled, gc.GUI_laps.enabled));
 		}
+		// Past the 40 records read from the file, the computer driver takes the car over.
+		Game.Run(1);
+		Assert.Equal((1, 40), (ctrl.ControlType, gc.replay_i));
 	}
 
 	[Fact]
