@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The menu component: its buttons, options, challenge screens and the car on show.
+/// </summary>
 [System.Serializable]
 public partial class menus : MonoBehaviour
 {
