@@ -66,7 +66,7 @@ public class config : MonoBehaviour  {
 		}
 	}
 
-	public virtual new void Update () {
+	public virtual void Update () {
 	}
 
 	/// <summary>

@@ -15,10 +15,10 @@ public class fonttest : MonoBehaviour  {
 	public virtual void Start () {
 	}
 
-	public virtual new void Update () {
+	public virtual void Update () {
 	}
 
-	public virtual new void OnGUI () {
+	public virtual void OnGUI () {
 		// Grid cells are a sixteenth of the screen, with integer division dropping the remainder.
 		ScreenGridX = Screen.width / 16;
 		ScreenGridY = Screen.height / 16;
