@@ -22,8 +22,8 @@ public class Invert : MonoBehaviour  {
 		GL.PushMatrix();
 		GL.LoadOrtho();
 		mat.SetPass(0);
-		// Mode 7 is a quad; four vertices in 0..1 ortho space cover the whole target.
-		GL.Begin(7);
+		// One quad: four vertices in 0..1 ortho space cover the whole target.
+		GL.Begin(GL.QUADS);
 		GL.TexCoord2(0, 0);
 		GL.Vertex3(0, 0, 0.1f);
 		GL.TexCoord2(1, 0);

@@ -105,11 +105,11 @@ public partial class menus : MonoBehaviour
 	private int RPM = 1;
 	private int Control_steerL = -1;
 	private int Control_steerR = -2;
-	private int Control_acc = 330;
-	private int Control_brake = 331;
-	private int Control_camera = 333;
-	private int Control_reset = 332;
-	private int Control_pause = 13;
+	private int Control_acc = (int)KeyCode.JoystickButton0;
+	private int Control_brake = (int)KeyCode.JoystickButton1;
+	private int Control_camera = (int)KeyCode.JoystickButton3;
+	private int Control_reset = (int)KeyCode.JoystickButton2;
+	private int Control_pause = (int)KeyCode.Return;
 	private int Control_index = 0;
 	public float Control_tiltSen = 0.5f;
 	

@@ -69,6 +69,7 @@ namespace UnityEngine {
 
 	// Immediate-mode drawing: no renderer here, so the calls do nothing.
 	public static class GL {
+		public const int QUADS = 7;
 		public static void PushMatrix () { }
 		public static void PopMatrix () { }
 		public static void LoadOrtho () { }
