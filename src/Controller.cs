@@ -15,13 +15,13 @@ public class Controller : MonoBehaviour {
 	public int ControlType=1;
 	public int GameState;
 	public int AI_Instruct;
-	private int Control_steerL=276;
-	private int Control_steerR=275;
-	private int Control_acc=330;
-	private int Control_brake=331;
-	private int Control_camera=333;
-	private int Control_reset=332;
-	private int Control_pause=13;
+	private int Control_steerL=(int)KeyCode.LeftArrow;
+	private int Control_steerR=(int)KeyCode.RightArrow;
+	private int Control_acc=(int)KeyCode.JoystickButton0;
+	private int Control_brake=(int)KeyCode.JoystickButton1;
+	private int Control_camera=(int)KeyCode.JoystickButton3;
+	private int Control_reset=(int)KeyCode.JoystickButton2;
+	private int Control_pause=(int)KeyCode.Return;
 	private float Control_tiltSen=0.5f;
 	private float[] axis_init;
 	private float throttle;
@@ -94,7 +94,6 @@ public class Controller : MonoBehaviour {
 			dir2d.x=transform.forward.x;
 			dir2d.y=transform.forward.z;
 			dir2d.Normalize();
-			RotateGUI RG;
 			// Asin returns values from -90 to 90 in this unit, so on its own it cannot tell a
 			// heading pointing forward from one pointing backward.
 			float z=57.32484f*Mathf.Asin(Vector2.Dot(Vector2.right,dir2d));
@@ -109,7 +108,6 @@ public class Controller : MonoBehaviour {
 				pos.z=z1;
 				GUI_steering.localPosition=pos;
 			}
-			RG=(RotateGUI)GUI_steering.GetComponent(typeof(RotateGUI));
 		}
 		// localPosition is in viewport units with y measured from the bottom, while the rect is
 		// built with y measured from the top, hence 1 - y.
@@ -355,7 +353,7 @@ public class Controller : MonoBehaviour {
 		Car.stop = false;
 	}
 	public void TiltControl () {
-		float cam_alpha=0.0f;
+		float butt_alpha=0.0f;
 		if(Application.platform==RuntimePlatform.WindowsPlayer || Application.platform==RuntimePlatform.WindowsEditor){
 			if(Input.GetButton("Fire1"))
 				throttle=1f;
@@ -399,18 +397,18 @@ public class Controller : MonoBehaviour {
 		// Buttons that are not pressed fade by 0.04 alpha per tick, down to a floor of 0.1; a
 		// press resets them to 0.5.
 		if(throttle==0){
-			cam_alpha=GCtrl.controls_tilt[0].guiTexture.color.a;
-			cam_alpha-=0.04f;
-			if(cam_alpha<0.1f)
-				cam_alpha=0.1f;
-			GCtrl.controls_tilt[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+			butt_alpha=GCtrl.controls_tilt[0].guiTexture.color.a;
+			butt_alpha-=0.04f;
+			if(butt_alpha<0.1f)
+				butt_alpha=0.1f;
+			GCtrl.controls_tilt[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 		}
 		if(!handbrake){
-			cam_alpha=GCtrl.controls_tilt[1].guiTexture.color.a;
-			cam_alpha-=0.04f;
-			if(cam_alpha<0.1f)
-				cam_alpha=0.1f;
-			GCtrl.controls_tilt[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+			butt_alpha=GCtrl.controls_tilt[1].guiTexture.color.a;
+			butt_alpha-=0.04f;
+			if(butt_alpha<0.1f)
+				butt_alpha=0.1f;
+			GCtrl.controls_tilt[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 		}
 		if(ControlAuto!=0)
 			throttle=1;
@@ -421,7 +419,7 @@ public class Controller : MonoBehaviour {
 		
 	}
 	public void ButtonControl1 () {
-		float cam_alpha=0.0f;
+		float butt_alpha=0.0f;
 		if(Application.platform==RuntimePlatform.WindowsPlayer || Application.platform==RuntimePlatform.WindowsEditor){
 			if(Input.GetButton("Fire1"))
 				throttle=1f;
@@ -473,30 +471,30 @@ public class Controller : MonoBehaviour {
 				}
 			}
 			if(!left_ok){
-				cam_alpha=GCtrl.controls_b1[2].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b1[2].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b1[2].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b1[2].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(!right_ok){
-				cam_alpha=GCtrl.controls_b1[3].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b1[3].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b1[3].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b1[3].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(!handbrake){
-				cam_alpha=GCtrl.controls_b1[0].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b1[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
-				cam_alpha=GCtrl.controls_b1[1].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b1[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b1[0].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b1[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
+				butt_alpha=GCtrl.controls_b1[1].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b1[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			// In this mode throttle is always full on touch devices.
 			throttle=1f;
@@ -511,7 +509,7 @@ public class Controller : MonoBehaviour {
 		Car.stop=false;
 	}
 	public void ButtonControl2 () {
-		float cam_alpha=0.0f;
+		float butt_alpha=0.0f;
 		if(Application.platform==RuntimePlatform.WindowsPlayer || Application.platform==RuntimePlatform.WindowsEditor){
 			if(Input.GetButton("Fire1"))
 				throttle=1f;
@@ -561,32 +559,32 @@ public class Controller : MonoBehaviour {
 				}
 			}
 			if(throttle==0){
-				cam_alpha=GCtrl.controls_b2[0].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b2[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b2[0].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b2[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(!handbrake){
-				cam_alpha=GCtrl.controls_b2[1].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b2[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b2[1].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b2[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(!left_ok){
-				cam_alpha=GCtrl.controls_b2[2].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b2[2].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b2[2].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b2[2].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(!right_ok){
-				cam_alpha=GCtrl.controls_b2[3].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_b2[3].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_b2[3].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_b2[3].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(ControlAuto!=0)
 				throttle=1;
@@ -600,7 +598,7 @@ public class Controller : MonoBehaviour {
 		Car.stop=false;
 	}
 	public void SliderControl () {
-		float cam_alpha=0.0f;
+		float butt_alpha=0.0f;
 		if(Application.platform==RuntimePlatform.WindowsPlayer || Application.platform==RuntimePlatform.WindowsEditor){
 			if(Input.GetButton("Fire1"))
 				throttle=1f;
@@ -641,18 +639,18 @@ public class Controller : MonoBehaviour {
 				}
 			}
 			if(throttle==0){
-				cam_alpha=GCtrl.controls_slider[0].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_slider[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_slider[0].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_slider[0].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(!handbrake){
-				cam_alpha=GCtrl.controls_slider[1].guiTexture.color.a;
-				cam_alpha-=0.04f;
-				if(cam_alpha<0.1f)
-					cam_alpha=0.1f;
-				GCtrl.controls_slider[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,cam_alpha);
+				butt_alpha=GCtrl.controls_slider[1].guiTexture.color.a;
+				butt_alpha-=0.04f;
+				if(butt_alpha<0.1f)
+					butt_alpha=0.1f;
+				GCtrl.controls_slider[1].guiTexture.color=new Color(0.5f,0.5f,0.5f,butt_alpha);
 			}
 			if(ControlAuto!=0)
 				throttle=1;
