@@ -157,7 +157,7 @@ public class GameControl : MonoBehaviour
 		isReplay = 0; //0 for recording, 1 for playing back.
 	
 	
-		InitCarboard();
+		InitCardboard();
 		
 		
 		GUI_target.text = DisplayTime(attack_time);
@@ -816,9 +816,8 @@ public class GameControl : MonoBehaviour
     	}
     	else if(fadeDir == 0 && fadeAlpha == 1)
     	{
-    		int alpha = 1;
     		Color color = GUI.color;
-    		color.a = alpha;
+    		color.a = 1;
     		GUI.color = color;
     		GUI.depth = -1000;
     		GUI.DrawTexture (new Rect (0, 0, Screen.width, Screen.height), fadeTexture);
@@ -829,10 +828,9 @@ public class GameControl : MonoBehaviour
 	
 	//ApplicationPause
 	public void OnApplicationPause(bool pauseStatus) {
-		bool condition = true;
 		// The game pauses only on the transition into the application pause, and only while
 		// racing.
-		if(ApplicationPaused == false && pauseStatus==condition && GameState == 2)
+		if(ApplicationPaused == false && pauseStatus && GameState == 2)
 		{
 			PauseGame();
 		}
@@ -1192,7 +1190,7 @@ public class GameControl : MonoBehaviour
 		// 75.456 displays as "01:15.45". More than 60 minutes displays as a placeholder.
 		ss1 = (int)(ss_f/60);
 		ss_f = ss_f - ss1*60;
-		ss2 = (int)(ss_f/1.0f);
+		ss2 = (int)ss_f;
 		ss_f = ss_f - ss2;
 		total = (int)(ss_f * 100);
 		
@@ -1426,7 +1424,7 @@ public class GameControl : MonoBehaviour
 			
 	}
 	  
-	public void InitCarboard()
+	public void InitCardboard()
 	{
 		game_type = 0;
 		track_id = 0;
@@ -1504,33 +1502,33 @@ public class GameControl : MonoBehaviour
 		// OpenOrCreate does not truncate, so a shorter new replay leaves old bytes at the end of
 		// the file; the stored count bounds what is read back.
 		FileStream filestream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-		BinaryWriter Replay_writter = new BinaryWriter(filestream);
+		BinaryWriter Replay_writer = new BinaryWriter(filestream);
 		
-		Replay_writter.Write(game_type);
-		Replay_writter.Write(track_id);
-		Replay_writter.Write(GameLaps);
-		Replay_writter.Write(CarCount);
+		Replay_writer.Write(game_type);
+		Replay_writer.Write(track_id);
+		Replay_writer.Write(GameLaps);
+		Replay_writer.Write(CarCount);
 		for(i=0; i<CarCount; i++)
 		{
-			Replay_writter.Write(CarChoose[i]);
-			Replay_writter.Write(car_speed[i]);
-			Replay_writter.Write(car_grid[i]);
+			Replay_writer.Write(CarChoose[i]);
+			Replay_writer.Write(car_speed[i]);
+			Replay_writer.Write(car_grid[i]);
 		}
-		Replay_writter.Write(attack_time);
-		Replay_writter.Write(total_i);
+		Replay_writer.Write(attack_time);
+		Replay_writer.Write(total_i);
 		
 		
 		
 		for(i=0; i<total_i; i++)
 		{
-		Replay_writter.Write(replay[i].steer);
-		Replay_writter.Write(replay[i].throttle);
-		Replay_writter.Write(replay[i].handbrake);
-		Replay_writter.Write(replay[i].stop);
-		Replay_writter.Write(replay[i].reset);
+		Replay_writer.Write(replay[i].steer);
+		Replay_writer.Write(replay[i].throttle);
+		Replay_writer.Write(replay[i].handbrake);
+		Replay_writer.Write(replay[i].stop);
+		Replay_writer.Write(replay[i].reset);
 		}
 		
-		Replay_writter.Close();
+		Replay_writer.Close();
 		filestream.Close();
 		
 	}
